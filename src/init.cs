@@ -15,7 +15,7 @@ namespace goki
     /// </summary>
     class Init
     {
-        public static async Task Run(string accessToken, string site)
+        public static async Task Run(string accessToken, string site, string url)
         {
             if (accessToken == "")
             {
@@ -32,7 +32,7 @@ namespace goki
 
             try
             {
-                var client = new RestClient("https://api.stg.goki.travel");
+                var client = new RestClient(url);
                 var request = new RestRequest("/v1/endpoints", Method.PATCH);
                 request.AddHeader("client-token", "YOUR-CLIENT-TOKEN");
                 request.AddHeader("access-token", accessToken);

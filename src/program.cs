@@ -9,8 +9,8 @@ namespace goki
         public static int status = 0;
         public static Library.G g;
         /// <summary>
-        /// Each row holds a name, m or o, a default value and help text. Only path has a non-empty
-        /// default.
+        /// Each row holds a name, m or o, a default value and help text. Only path and url have a
+        /// non-empty default.
         /// </summary>
         static String[,] parameters = new String[,] {
                {"action","m","","init/reservation" },
@@ -18,6 +18,7 @@ namespace goki
                {"path","o",G.getExecutablePath(),"application path" },
                {"siteid","o","","site id for init" },
                {"filename","o","","file containing reservation information" },
+               {"url","o","https://api.stg.goki.travel","check-in service address" },
                };
         static int Main(string[] args)
         {
@@ -29,10 +30,10 @@ namespace goki
             {
                 case "init":
                     // Main is synchronous, so it blocks until Run finishes and has set status.
-                    Init.Run(p["accesstoken"], p["siteid"]).Wait();
+                    Init.Run(p["accesstoken"], p["siteid"], p["url"]).Wait();
                     break;
                 case "reservation":
-                    Reservation.Run(p["accesstoken"], p["filename"]).Wait();
+                    Reservation.Run(p["accesstoken"], p["filename"], p["url"]).Wait();
                     break;
                 default:
                     g.WriteLog("invalid action: " + p["action"]);

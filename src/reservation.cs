@@ -19,7 +19,7 @@ namespace goki
         /// service's room id. It then sends the booking with PATCH. A file or parse failure returns
         /// before any network call.
         /// </summary>
-        public static async Task Run(string accessToken, string filename)
+        public static async Task Run(string accessToken, string filename, string url)
         {
             if (accessToken == "")
             {
@@ -64,7 +64,7 @@ namespace goki
 
 
 
-            var client = new RestClient("https://api.stg.goki.travel");
+            var client = new RestClient(url);
             // Fetches the site's spaces, which are the rooms matched by name below.
             var request = new RestRequest("/v1/spaces", Method.GET);
             request.AddHeader("client-token", "YOUR-CLIENT-TOKEN");
