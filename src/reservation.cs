@@ -64,6 +64,8 @@ namespace goki
 
 
 
+            try
+            {
             var client = new RestClient(url);
             // Fetches the site's spaces, which are the rooms matched by name below.
             var request = new RestRequest("/v1/spaces", Method.GET);
@@ -109,6 +111,12 @@ namespace goki
             {
                 Program.g.WriteLog("Success: " + resp.data.id);
 
+            }
+            }
+            catch (Exception e)
+            {
+                Program.status = 1;
+                Program.g.WriteLog("Error: " + e.Message);
             }
 
         }

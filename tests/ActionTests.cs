@@ -70,6 +70,14 @@ namespace goki.Tests
         }
 
         [Fact]
+        public void RefusedTokenIsLoggedAsAnError()
+        {
+            var (code, _, log) = Goki.Run("action=reservation", "accesstoken=bad-token", BookingFor("Room 101"), url);
+            Assert.Equal(1, code);
+            Assert.Matches(@" Error: .+\n$", log);
+        }
+
+        [Fact]
         public void MissingFileIsLoggedBeforeAnyCall()
         {
             var (code, _, log) = Goki.Run("action=reservation", "accesstoken=demo-access-token", "filename=no-such-booking.json", "url=http://127.0.0.1:9");
