@@ -1,10 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using RestSharp;
-using System.ServiceProcess;
-using Library;
-using System.Reflection.Emit;
-using System.Security.Policy;
 using Newtonsoft.Json;
 
 namespace goki

@@ -7,7 +7,7 @@ namespace goki
     class Program
     {
         public static int status = 0;
-        public static Library.G g;
+        public static G g;
         /// <summary>
         /// Each row holds a name, m or o, a default value and help text. Only path and url have a
         /// non-empty default.

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using RestSharp;
-using System.ServiceProcess;
-using Library;
-using System.Reflection.Emit;
-using System.Security.Policy;
 using Newtonsoft.Json;
 
 namespace goki
