@@ -72,11 +72,11 @@ namespace goki
             // The match is exact and case-sensitive. If no name matches, parentSpaceId keeps the
             // name from the file and is sent unchanged. Example: file "Room 12" with entry {id
             // "a1", name "Room 12"} gives "a1".
-            foreach (var l in spaces.data.list)
+            foreach (var space in spaces.data.list)
             {
-                if (l.name == booking.parentSpaceId)
+                if (space.name == booking.parentSpaceId)
                 {
-                    booking.parentSpaceId = l.id;
+                    booking.parentSpaceId = space.id;
                     // With duplicate names, the first entry in the list wins.
                     break;
                 }
@@ -122,7 +122,7 @@ namespace goki
         /// </summary>
         internal class Data
         {
-            public List<Lists> list { get; set; }
+            public List<Space> list { get; set; }
             public int total { get; set; }
             public string id { get; set; }
             public string hostelId { get; set; }
@@ -155,7 +155,7 @@ namespace goki
             public string reason { get; set; }
         }
 
-        public class Lists
+        public class Space
         {
             public string id { get; set; }
             public string name { get; set; }
